@@ -1,0 +1,5 @@
+public class Game : RootBehaviour<Game>
+{
+	public StationManager stationManager;
+	public AnimationCurveHub animationCurveHub;
+}

@@ -1,0 +1,5 @@
+public class PlatingStation : Station
+{
+	public FoodGrid mainFoodGrid;
+	public PlatingTool platingTool;
+}

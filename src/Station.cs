@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Station : MonoBehaviour
+{
+	public StationType stationType;
+}

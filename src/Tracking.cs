@@ -1,0 +1,7 @@
+/// <summary>
+/// Analytics figures; no analytics service is attached here.
+/// </summary>
+public static class Tracking
+{
+	public static int nrOfPresentationPlates;
+}
