@@ -45,6 +45,7 @@ public class PlateStandTests
 		Assert.False(Stand.IsSwitchingPlate());
 		_scene.TouchUp(touch);
 		Assert.True(Stand.IsSwitchingPlate());
+		Assert.True(_scene.platingTool.platedFood[0].transform.localPosition.y > 0.2f);
 		_scene.Frames(2f);
 
 		PresentationPlate plate = Plate(0);
@@ -164,18 +165,26 @@ public class PlateStandTests
 		PlatingFood food = _scene.platingTool.platedFood[0];
 		PrePlacementCollider placement = _scene.prePlacementCollider;
 		Vector3 spot = _scene.mainFoodGrid.GetCellPosition(3);
+		food.lerpSpeed = 1f;
 		food.SetEndPosition(spot);
 		placement.SetPlacementCollider(food, spot);
-		_scene.Frames(0.1f);
+		_scene.Frames(2.5f);
 
 		Assert.True(placement.gameObject.activeSelf && food.IsLerpingGraphics());
 		Assert.Same(food.meshCollider.sharedMesh, placement.placementCollider.sharedMesh);
 		Near(food.GetEndScale(), placement.transform.localScale);
 		Near(food.GetEndRotation() * Vector3.forward, placement.transform.rotation * Vector3.forward);
-		_scene.Frames(1.5f);
-		Assert.False(food.IsLerpingGraphics());
+		while (food.IsLerpingGraphics())
+		{
+			_scene.Frames(Scene.FrameTime);
+		}
+		_scene.Frames(Scene.FrameTime);
+		Assert.False(placement.gameObject.activeSelf);
+
+		placement.SetPlacementCollider(food, spot);
+		_scene.Frames(1.9f);
 		Assert.True(placement.gameObject.activeSelf);
-		_scene.Frames(0.5f);
+		_scene.Frames(0.2f);
 		Assert.False(placement.gameObject.activeSelf);
 
 		placement.SetPlacementCollider(food, spot);
