@@ -10,6 +10,7 @@ Console.WriteLine($"start: {scene.Describe()}");
 foreach (string gesture in gestures)
 {
 	string[] parts = gesture.Split(':');
+	string detail = "";
 	float[] xy = parts.Length > 1 ? parts[1].Split(',').Select(float.Parse).ToArray() : null;
 
 	switch (parts[0])
@@ -26,8 +27,8 @@ foreach (string gesture in gestures)
 		case "release":
 			PresentationPlate plate = scene.plateSwitching.ReleaseCurrentPresentationPlate();
 			PresentationPlate slot = plate == null ? null : scene.plateSwitching.presentationPlates[plate.index];
-			Console.WriteLine(plate == null ? "release: no plate on the turntable" : $"release: got plate {Scene.Describe(plate)}, {plate.instanceGameObject.name} under {plate.instanceTransform.parent?.name ?? "nothing"};"
-				+ $" the slot holds a new instance: {slot.instanceGameObject != plate.instanceGameObject}, hidden: {!slot.instanceGameObject.activeSelf}; a plate on the turntable: {scene.plateSwitching.HasCurrentPlate()}");
+			detail = plate == null ? " got nothing back |" : $" got plate {Scene.Describe(plate)}, {plate.instanceGameObject.name} under {plate.instanceTransform.parent?.name ?? "nothing"};"
+				+ $" the slot holds a new instance: {slot.instanceGameObject != plate.instanceGameObject}, hidden: {!slot.instanceGameObject.activeSelf}; a plate on the turntable: {scene.plateSwitching.HasCurrentPlate()} |";
 			break;
 		case "place":
 			Console.WriteLine($"place: {scene.Place()}");
@@ -39,5 +40,5 @@ foreach (string gesture in gestures)
 
 	string moving = scene.Moving();
 	scene.Frames(2f);
-	Console.WriteLine($"{gesture}: moving right after: {moving} | settled: {scene.Describe()}");
+	Console.WriteLine($"{gesture}:{detail} moving right after: {moving} | settled: {scene.Describe()}");
 }
