@@ -21,6 +21,7 @@ public class Scene
 		Scene scene = new Scene();
 		new GameObject("Main Camera").AddComponent<Camera>().transform.position = new Vector3(0f, 0f, -10f);
 		Material placeholder = new Material { name = "blank placeholder" };
+		Mesh plateMesh = Placeholder("plate", new Vector3(2f, 0.1f, 2f));
 
 		GameObject turntable = new GameObject("Turntable");
 		turntable.transform.position = new Vector3(2f, -1.5f, 0f);
@@ -83,7 +84,7 @@ public class Scene
 			grid.turntableOffset = new Vector3(0.05f * i, 0.05f);
 			grid.conveyorBeltOffset = new Vector3(0f, 0.1f);
 			GameObject mesh = Child("Mesh", prefab.transform, Vector3.zero).gameObject;
-			mesh.AddComponent<MeshFilter>().sharedMesh = Placeholder("plate", new Vector3(2f, 0.1f, 2f));
+			mesh.AddComponent<MeshFilter>().sharedMesh = plateMesh;
 			mesh.AddComponent<MeshRenderer>().sharedMaterial = placeholder;
 			plates.presentationPlates[i] = new PresentationPlate { prefab = prefab, plateStandOffset = new Vector3(0f, 0.05f), plateType = i % 2 == 0 ? PresentationPlate.PlateType.Wood : PresentationPlate.PlateType.Porcelain };
 		}

@@ -23,7 +23,8 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 
-			foreach (GameObject gameObject in objects.ToArray())
+			// Awaken walks down from each root, so every object is reached once.
+			foreach (GameObject gameObject in objects.Where(g => g.transform.parent == null).ToList())
 			{
 				Awaken(gameObject);
 			}

@@ -69,8 +69,6 @@ namespace UnityEngine
 			Vector3 y = Vector3.Cross(z, x);
 			return new Quaternion(N.Quaternion.CreateFromRotationMatrix(new N.Matrix4x4(x.x, x.y, x.z, 0f, y.x, y.y, y.z, 0f, z.x, z.y, z.z, 0f, 0f, 0f, 0f, 1f)));
 		}
-
-		public override string ToString() => $"({q.X:F2}, {q.Y:F2}, {q.Z:F2}, {q.W:F2})";
 	}
 
 	public static class Mathf

@@ -51,8 +51,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		public Mesh sharedMesh;
-
-		internal override Bounds localBounds => sharedMesh == null ? default : sharedMesh.bounds;
 	}
 
 	public class Mesh : Object
@@ -99,6 +97,5 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string property, float value) => _floats[property] = value;
-		public float GetFloat(string property) => _floats.GetValueOrDefault(property);
 	}
 }
