@@ -356,9 +356,8 @@ public class PlateSwitching : MonoBehaviour
 		_nextPresentationPlate.instanceTransform.localScale = Vector3.Lerp(_nextPresentationPlate.stackScale, _nextPresentationPlate.presentationScale, _nextPlateDragT);
 
 		Quaternion tilt = Quaternion.AngleAxis(Mathf.Sin(Time.time * 5f) * 5f * _liftDropWeight, Vector3.up);
-		Vector3 d1 = plateOutPathDir.GetInterpolatedDirectionVector(_nextPlateDragT);
 
-		Quaternion nr = _nextPresentationPlate.stackRotation * Quaternion.LookRotation(Vector3.forward, d1) * tilt;
+		Quaternion nr = _nextPresentationPlate.stackRotation * Quaternion.LookRotation(Vector3.forward, d0) * tilt;
 		Quaternion targetRotation = Quaternion.Slerp(nr, spinningPlate.plateTransform.rotation, _curves.plateSwitchSplineInToTurnTableRotationWeightCurve.Evaluate(_nextPlateDragT));
 		// Smoothed slerp at rate 14 per second so curve jumps, such as after a switch resets the
 		// drag, do not snap the rotation.
@@ -495,6 +494,7 @@ public class PlateSwitching : MonoBehaviour
 		else if (!didSwitchPlate)
 		{
 			SAEffect effect = _nextPresentationPlate.plateType == PresentationPlate.PlateType.Porcelain ? _audio.platePorcelainStackDropPlate : _audio.plateWoodStackDropPlate;
+			AudioManager.PlayEffect(effect, touch);
 		}
 
 		_plateTouch = null;

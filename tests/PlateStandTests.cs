@@ -234,6 +234,6 @@ public class PlateStandTests
 		Console.SetOut(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
 
 		string[] sounds = log.ToString().Split('\n').Select(l => l.Split(' ').ElementAtOrDefault(1)).ToArray();
-		Assert.Equal(new[] { "plateStackTouchDownWood", "plateStackThrowAway", "plateWoodStackDropPlate", "plateStackTouchDownPorcelain", "plateThrowIn", "platePorcelainImpact", null }, sounds);
+		Assert.Equal(new[] { "plateStackTouchDownWood", "plateStackThrowAway", "plateWoodStackDropPlate", "plateStackTouchDownPorcelain", "plateThrowIn", "platePorcelainImpact", "plateWoodStackDropPlate", null }, sounds);
 	}
 }
