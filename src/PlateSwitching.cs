@@ -94,7 +94,7 @@ public class PlateSwitching : MonoBehaviour
 		{
 			// Spreads t from 1 at the top of the stack to 0 at the bottom; with 3 stands the
 			// values are 1, 0.5 and 0.
-			float t = 1f - ((float)i * 1f / (_stackCount - 1));
+			float t = 1f - ((float)i / (_stackCount - 1));
 			
 			PresentationPlate plate = presentationPlates[i];
 
@@ -155,7 +155,7 @@ public class PlateSwitching : MonoBehaviour
 			float yOffset = plate.stackJumpT < _stackJumpDuration ? _curves.plateSwitchStackJump.Evaluate(plate.stackJumpT) : 0f;
 			// Eases toward the stand position instead of snapping, so a plate whose stand changed
 			// glides up the stack.
-			plate.instanceTransform.position = Vector3.Lerp(plate.instanceTransform.position, plate.GetPlateStandPosition() + new Vector3(0f, yOffset * 1f), 12f * Time.deltaTime);
+			plate.instanceTransform.position = Vector3.Lerp(plate.instanceTransform.position, plate.GetPlateStandPosition() + new Vector3(0f, yOffset), 12f * Time.deltaTime);
 		}
 
 		// scraping away
@@ -697,7 +697,7 @@ public class PlateSwitching : MonoBehaviour
 			existingPlate.standPositionTransform = plateStandTransforms[i];
 			existingPlate.stackRotation = existingPlate.standPositionTransform.rotation;
 
-			float offset = ((float)i * 1f / (_stackCount - 1)) * 0.12f;
+			float offset = ((float)i / (_stackCount - 1)) * 0.12f;
             
 			// Higher plates get a more negative start time, so the stack jumps from the bottom up;
 			// with 3 stands the starts are 0, -0.012 and -0.024.
