@@ -261,9 +261,7 @@ public class PlateSwitching : MonoBehaviour
 			// does not pop back to stack size.
 			_selectedMainPlate.instanceTransform.localScale = Vector3.Lerp(_selectedMainPlate.scaleOnSelect, _selectedMainPlate.presentationScale, _currentPlateTimeOnPath);
 
-			Quaternion r1 = _selectedMainPlate.stackRotation;
-			Quaternion r2 = Quaternion.Slerp(r1, spinningPlate.plateTransform.rotation, _curves.plateSwitchSplineInToTurnTableRotationWeightCurve.Evaluate(moveAlongPath));
-			_selectedMainPlate.instanceTransform.rotation = r2;
+			_selectedMainPlate.instanceTransform.rotation = Quaternion.Slerp(_selectedMainPlate.stackRotation, spinningPlate.plateTransform.rotation, _curves.plateSwitchSplineInToTurnTableRotationWeightCurve.Evaluate(moveAlongPath));
 		}
 
 		// next plate appear
