@@ -347,16 +347,16 @@ public class PlateSwitching : MonoBehaviour
 
 		// The drag position along the in-path only counts as far as the touch is held; at weight 0
 		// the plate sits on its stand.
-		Vector3 n = Vector3.Lerp(_nextPresentationPlate.GetPlateStandPosition(), plateInPath.GetPoint(_nextPlateDragT), _liftDropWeight);
-		Vector3 d0 = plateInPathDir.GetInterpolatedDirectionVector(_nextPlateDragT);
+		Vector3 dragPosition = Vector3.Lerp(_nextPresentationPlate.GetPlateStandPosition(), plateInPath.GetPoint(_nextPlateDragT), _liftDropWeight);
+		Vector3 dragDirection = plateInPathDir.GetInterpolatedDirectionVector(_nextPlateDragT);
 
-		_nextPresentationPlate.instanceTransform.position = n + new Vector3(0f, _nextPresentationPlate.lift);
+		_nextPresentationPlate.instanceTransform.position = dragPosition + new Vector3(0f, _nextPresentationPlate.lift);
 		_nextPresentationPlate.instanceTransform.localScale = Vector3.Lerp(_nextPresentationPlate.stackScale, _nextPresentationPlate.presentationScale, _nextPlateDragT);
 
 		Quaternion tilt = Quaternion.AngleAxis(Mathf.Sin(Time.time * 5f) * 5f * _liftDropWeight, Vector3.up);
 
-		Quaternion nr = _nextPresentationPlate.stackRotation * Quaternion.LookRotation(Vector3.forward, d0) * tilt;
-		Quaternion targetRotation = Quaternion.Slerp(nr, spinningPlate.plateTransform.rotation, _curves.plateSwitchSplineInToTurnTableRotationWeightCurve.Evaluate(_nextPlateDragT));
+		Quaternion dragRotation = _nextPresentationPlate.stackRotation * Quaternion.LookRotation(Vector3.forward, dragDirection) * tilt;
+		Quaternion targetRotation = Quaternion.Slerp(dragRotation, spinningPlate.plateTransform.rotation, _curves.plateSwitchSplineInToTurnTableRotationWeightCurve.Evaluate(_nextPlateDragT));
 		// Smoothed slerp at rate 14 per second so curve jumps, such as after a switch resets the
 		// drag, do not snap the rotation.
 		_nextPresentationPlate.instanceTransform.rotation = Quaternion.Slerp(_nextPresentationPlate.instanceTransform.rotation, targetRotation, 14f * Time.deltaTime);
