@@ -84,8 +84,6 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
-
 		public Material()
 		{
 		}
@@ -93,9 +91,11 @@ namespace UnityEngine
 		public Material(Material source)
 		{
 			name = source.name;
-			_floats = new Dictionary<string, float>(source._floats);
 		}
 
-		public void SetFloat(string property, float value) => _floats[property] = value;
+		// Nothing is drawn, so no shader reads the value.
+		public void SetFloat(string property, float value)
+		{
+		}
 	}
 }
